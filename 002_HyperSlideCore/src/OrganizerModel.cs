@@ -1,0 +1,12 @@
+using System.Collections.ObjectModel;
+
+namespace HyperSlide.Core
+{
+    /// <summary>
+    /// Root holder for the list of colored folders.
+    /// </summary>
+    public class OrganizerModel
+    {
+        public ObservableCollection<ContainerModel> Containers { get; set; }
+    }
+}

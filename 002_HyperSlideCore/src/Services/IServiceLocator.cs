@@ -1,0 +1,10 @@
+namespace HyperSlide.Core.Services
+{
+    /// <summary>
+    /// Resolves services by type.
+    /// </summary>
+    public interface IServiceLocator
+    {
+        T GetInstance<T>() where T : class;
+    }
+}
