@@ -94,7 +94,7 @@ namespace HyperSlide.Core
         {
             var name = Guid.NewGuid().ToString();
             // Files are placed in the slide folder with a random name to avoid clashes.
-            _audioFilename = String.Format("{0}\\{1}.{2}", _slide.Path, name, RecordingFileExtension);
+            _audioFilename = String.Format("{0}{1}{2}.{3}", _slide.Path, System.IO.Path.DirectorySeparatorChar, name, RecordingFileExtension);
             _recorder.BeginRecording(_audioFilename);
         }
 

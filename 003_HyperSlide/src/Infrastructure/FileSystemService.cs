@@ -2,6 +2,7 @@ using HyperSlide.Core.Services;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace HyperSlide.Infrastructure
 {
@@ -52,7 +53,8 @@ namespace HyperSlide.Infrastructure
 
         public IEnumerable<string> GetDirectoryFileList(string path)
         {
-            return Directory.EnumerateFiles(path);
+            // Sorted by name as Windows lists them, since slides are built in this order.
+            return Directory.EnumerateFiles(path).OrderBy(file => file, StringComparer.OrdinalIgnoreCase);
         }
 
         public void RenameFile(string oldFilePath, string newFilePath)
@@ -73,9 +75,9 @@ namespace HyperSlide.Infrastructure
 
         private string extractDirectory(string path)
         {
-            // Cuts at the last backslash only, e.g. "C:\\a\\b.json" gives "C:\\a"; a path with no
-            // backslash makes Substring throw.
-            var folder = path.Substring(0, path.LastIndexOf('\\'));
+            // Cuts at the last platform separator, e.g. "C:\\a\\b.json" gives "C:\\a" on Windows; a
+            // path with no separator makes Substring throw.
+            var folder = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
             return folder;
         }
     }

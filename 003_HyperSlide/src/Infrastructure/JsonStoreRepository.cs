@@ -117,8 +117,8 @@ namespace HyperSlide.Infrastructure
 
                 if (slide != null && slide.Id.Equals(oldSlide.Id))
                 {
-                    // Replaced slides are marked Existing before they are saved.
-                    slide.State = DataState.Existing;
+                    // Replaced slides are marked Current before they are saved.
+                    slide.State = DataState.Current;
                     newSlides.Add(slide);
                 }
                 else
@@ -235,13 +235,20 @@ namespace HyperSlide.Infrastructure
             input.Presentations.ForEach(p =>
             {
                 // Path.Combine throws on a null part, so CoverSlide and each of these fields must
-                // be set on every stored presentation.
-                p.CoverSlide.AudioFilename = Path.Combine(path, p.CoverSlide.AudioFilename);
+                // be set on every stored presentation; blank audio stays blank, as trimLocalPath
+                // leaves it.
+                if (!string.IsNullOrWhiteSpace(p.CoverSlide.AudioFilename))
+                {
+                    p.CoverSlide.AudioFilename = Path.Combine(path, p.CoverSlide.AudioFilename);
+                }
                 p.CoverSlide.Filename = Path.Combine(path, p.CoverSlide.Filename);
                 p.CoverSlide.Path = Path.Combine(path, p.CoverSlide.Path);
                 p.Slides.ForEach(s =>
                 {
-                    s.AudioFilename = Path.Combine(path, s.AudioFilename);
+                    if (!string.IsNullOrWhiteSpace(s.AudioFilename))
+                    {
+                        s.AudioFilename = Path.Combine(path, s.AudioFilename);
+                    }
                     s.Filename = Path.Combine(path, s.Filename);
                     s.Path = Path.Combine(path, s.Path);
                 });
@@ -252,9 +259,9 @@ namespace HyperSlide.Infrastructure
 
         private Database trimLocalPath(Database input)
         {
-            // A trailing backslash is added so the stored value keeps no leading separator, e.g.
-            // "<StoreFolder>\\p1\\a.jpg" becomes "p1\\a.jpg".
-            var path = getLocalPath() + "\\";
+            // A trailing separator is added so the stored value keeps no leading separator, e.g.
+            // "<StoreFolder>\\p1\\a.jpg" becomes "p1\\a.jpg" on Windows.
+            var path = getLocalPath() + Path.DirectorySeparatorChar;
             input.Presentations.ForEach(p =>
             {
                 // Audio may be absent, so it is skipped when blank; Filename and Path are assumed

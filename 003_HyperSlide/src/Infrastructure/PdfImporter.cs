@@ -4,6 +4,7 @@ using HyperSlide.Core.Services;
 using ImageMagick;
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace HyperSlide.Infrastructure
 {
@@ -22,10 +23,7 @@ namespace HyperSlide.Infrastructure
         {
             MagickReadSettings settings = new MagickReadSettings();
             // Setting the density to 100 dpi
-            settings.Density = new MagickGeometry(100, 100);
-            // Jpg is the format set for the read settings; pages are still written out one file
-            // per page below.
-            settings.Format = MagickFormat.Jpg;
+            settings.Density = new Density(100, 100);
 
             using (MagickImageCollection images = new MagickImageCollection())
             {
@@ -45,7 +43,7 @@ namespace HyperSlide.Infrastructure
                     image.Trim();
                     // Names are padded to three digits, e.g. page 7 gives "Slide007.jpg", so they
                     // sort in order up to page 999.
-                    image.Write($"{Presentation.FolderLocation}\\Slide{page++:D3}.jpg");
+                    image.Write($"{Presentation.FolderLocation}{Path.DirectorySeparatorChar}Slide{page++:D3}.jpg");
                 }
             }
         }

@@ -59,7 +59,7 @@ namespace HyperSlide.Infrastructure
 
         private string buildFilename(string filename)
         {
-            string path = filename.Substring(0, filename.LastIndexOf('\\') + 1);
+            string path = filename.Substring(0, filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
             string justFilename = filename.Substring(path.Length, filename.Length - path.Length);
             // Pads the slide number after the 5-character prefix to three digits, e.g.
             // "Slide1.jpg" (10) becomes "Slide001.jpg" and "Slide12.jpg" (11) becomes

@@ -4,6 +4,8 @@ using System;
 using System.Reflection;
 using System.Threading.Tasks;
 
+[assembly: XmlConfigurator(Watch = true)]
+
 namespace HyperSlide.Core.Services
 {
     /// <summary>
