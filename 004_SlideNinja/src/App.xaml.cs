@@ -1,5 +1,4 @@
 using HyperSlide.Core;
-using HyperSlide.Core.Events;
 using HyperSlide.Core.Services;
 using SlideNinja.Views;
 using System;

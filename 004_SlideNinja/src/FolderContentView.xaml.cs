@@ -24,7 +24,7 @@ namespace SlideNinja
             DataContext = _vm;
 
             // Logs a screen visit each time this view is constructed, not each time it is shown.
-            App.Tracker.NewScreen(HyperSlide.Core.Views.Folders);
+            App.Tracker.NewScreen(HyperSlide.Core.Views.FolderContentView);
         }
 
         private async void Add_ButtonClicked(object sender, RoutedEventArgs e)

@@ -193,7 +193,7 @@ namespace SlideNinja
                 user.RunCount = user.RunCount + 1;
                 user.AppVersion = App.VersionNumber;
                 dbMgr.UpdateUserModel(user);
-                App.Tracker.TrackEvent(EventAction.Run, EventCategory.Application, user.Id, user.RunCount);
+                App.Tracker.TrackEvent(EventAction.Count, EventCategory.Run, user.Id, user.RunCount);
             });
             await Task.Run(task);
         }

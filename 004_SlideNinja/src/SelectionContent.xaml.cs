@@ -32,7 +32,7 @@ namespace SlideNinja
             DataContext = _vm;
             InitializeComponent();
 
-            App.Tracker.NewScreen(HyperSlide.Core.Views.Presentations);
+            App.Tracker.NewScreen(HyperSlide.Core.Views.SelectionContentView);
         }
 
         private async void Add_Button_Click(object sender, RoutedEventArgs e)

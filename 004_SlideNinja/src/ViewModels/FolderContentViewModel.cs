@@ -1,8 +1,5 @@
 using HyperSlide.Core;
-using HyperSlide.Core.Interfaces;
 using HyperSlide.Core.Services;
-using SlideNinja.ExtensionMethods;
-using SlideNinja.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -206,8 +203,8 @@ namespace SlideNinja.ViewModels
                 await dataRefreshAsync();
 
                 // Runs after the refresh, so the folder count reflects loaded data.
-                App.Tracker.TrackEvent(EventAction.Load, EventCategory.Folders, Containers.Count);
-                App.Tracker.TrackEvent(EventAction.Load, EventCategory.Presentations, _presentationCount);
+                App.Tracker.TrackEvent(EventAction.Count, EventCategory.Folder, Containers.Count);
+                App.Tracker.TrackEvent(EventAction.Count, EventCategory.Presentation, _presentationCount);
                 await Task.Run(() =>
                 {
                     Feedback feedback = ServiceLocator.Current.GetInstance<Feedback>();
