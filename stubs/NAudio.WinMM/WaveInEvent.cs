@@ -1,6 +1,6 @@
 // Stand-in for NAudio.WinMM's WaveInEvent, the capture device, on machines without one. From
-// StartRecording until StopRecording it hands out buffers of a generated 440 Hz tone (16-bit PCM)
-// in real time, then raises RecordingStopped.
+// StartRecording until StopRecording it hands out buffers of a generated 440 Hz tone in its PCM
+// WaveFormat, in real time, then raises RecordingStopped.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -53,13 +53,18 @@ namespace NAudio.Wave
                 // with the clock.
                 var due = clock.ElapsedMilliseconds * WaveFormat.SampleRate / 1000;
                 var buffer = new byte[(due - frames) * WaveFormat.BlockAlign];
+                var bytesPerSample = WaveFormat.BitsPerSample / 8;
                 for (var offset = 0; offset < buffer.Length; offset += WaveFormat.BlockAlign, frames++)
                 {
-                    var sample = (short)(Math.Sin(2 * Math.PI * 440 * frames / WaveFormat.SampleRate) * short.MaxValue / 4);
-                    for (var channel = 0; channel < WaveFormat.Channels; channel++)
+                    // A quarter of full scale; 8-bit PCM is unsigned, wider PCM signed little-endian.
+                    var sample = (long)(Math.Sin(2 * Math.PI * 440 * frames / WaveFormat.SampleRate) * (1L << (WaveFormat.BitsPerSample - 1)) / 4);
+                    if (bytesPerSample == 1)
                     {
-                        buffer[offset + channel * 2] = (byte)sample;
-                        buffer[offset + channel * 2 + 1] = (byte)(sample >> 8);
+                        sample += 128;
+                    }
+                    for (var index = 0; index < WaveFormat.Channels * bytesPerSample; index++)
+                    {
+                        buffer[offset + index] = (byte)(sample >> (8 * (index % bytesPerSample)));
                     }
                 }
                 DataAvailable?.Invoke(this, new WaveInEventArgs(buffer, buffer.Length));

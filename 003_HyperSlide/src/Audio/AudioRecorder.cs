@@ -70,8 +70,8 @@ namespace HyperSlide.Audio
             };
             _waveIn.DataAvailable += onDataAvailable;
             _waveIn.RecordingStopped += onRecordingStopped;
-            _recordingState = RecordingState.Monitoring;
             _waveIn.StartRecording();
+            _recordingState = RecordingState.Monitoring;
         }
 
         /// <summary>

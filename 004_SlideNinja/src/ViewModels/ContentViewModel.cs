@@ -110,10 +110,6 @@ namespace SlideNinja.ViewModels
         {
             try
             {
-                if (_isRecording || _activeSlide == null)
-                {
-                    return;
-                }
                 _recorder.Record(_presentation, _activeSlide, null);
                 _isRecording = true;
                 Status = RecordingState.Recording;
@@ -130,6 +126,7 @@ namespace SlideNinja.ViewModels
         {
             try
             {
+                // Stopping when not recording would end the active slide at zero.
                 if (!_isRecording)
                 {
                     return;
