@@ -14,6 +14,7 @@ namespace HyperSlide.Tests
         public void FolderIsCreatedListedAndKeepsItsPresentations()
         {
             var db = Get<DatabaseManager>();
+            Assert.Empty(db.RetrieveContainers());
             db.CreateFolder(new ContainerModel { Id = "f1", Name = "Lectures", ColorHex = "#FFFF0000", Order = 1 });
 
             var folder = db.RetrieveContainers().Single();
@@ -51,11 +52,14 @@ namespace HyperSlide.Tests
         }
 
         [Fact]
-        public void UnknownFileTypeHasNoImporter()
+        public void UnknownFileTypeHasNoImporterAndNoPathImportsNothing()
         {
             var path = Path.Combine(Home, "notes.txt");
             File.WriteAllText(path, "text");
             Assert.Throws<KeyNotFoundException>(() => Get<DatabaseManager>().ImportPresentation(path));
+
+            Assert.Null(Get<DatabaseManager>().ImportPresentation(" "));
+            Assert.Empty(Get<DatabaseManager>().RetrievePresentations());
         }
 
         [Fact]
