@@ -80,13 +80,15 @@ namespace HyperSlide.Core
                 request.Timeout = 2000;
                 request.Credentials = CredentialCache.DefaultNetworkCredentials;
 
-                var response = (HttpWebResponse)request.GetResponse();
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return true;
-                }
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        return true;
+                    }
 
-                return false;
+                    return false;
+                }
             }
             catch
             {

@@ -65,7 +65,7 @@ namespace HyperSlide.Core
         {
             var importers = ServiceLocator.Current.GetInstance<IImportStrategyRegistry>();
             //grab the file extention portion of the path and check with the registered importers getting back the appropriate importer
-            var extention = path.Substring(path.LastIndexOf('.'), path.Length - path.LastIndexOf('.'));
+            var extention = System.IO.Path.GetExtension(path);
             var val = importers.Item(extention);
             return val;
         }

@@ -1,5 +1,6 @@
 using HyperSlide.Core.Services;
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace HyperSlide.Core
@@ -131,10 +132,11 @@ namespace HyperSlide.Core
                 return;
             }
 
+            var converted = new HashSet<string>();
             foreach (var slide in Presentation.Slides)
             {
-                // Every slide with a wav file is converted; slides sharing one file refer to the
-                // same name.
+                // Every slide with a wav file points to its mp3; slides sharing one file refer to the
+                // same name, which is converted once.
                 if (!string.IsNullOrWhiteSpace(slide.AudioFilename) && slide.AudioFilename.EndsWith(RecordingFileExtension))
                 {
                     var name = slide.AudioFilename;
@@ -142,7 +144,10 @@ namespace HyperSlide.Core
                     // "a.mp3".
                     var yay = name.Remove(name.LastIndexOf(RecordingFileExtension), RecordingFileExtension.Length);
                     yay += PostProcessingFileExtension;
-                    _converter.Convert(name, yay);
+                    if (converted.Add(name))
+                    {
+                        _converter.Convert(name, yay);
+                    }
                     slide.AudioFilename = yay;
                     // The original is deleted only after Convert returns and the slide points to
                     // the new file.

@@ -57,14 +57,10 @@ namespace HyperSlide.Tests
         }
 
         [Fact]
-        public void ConverterSkipsAGoneWaveAndThrowsOnAFailedEncode()
+        public void ConverterThrowsOnAFailedEncodeAndKeepsTheWave()
         {
             var converter = Get<IAudioConverter>();
             var wav = Path.Combine(Home, "take.wav");
-            var mp3 = Path.Combine(Home, "take.mp3");
-
-            converter.Convert(wav, mp3);
-            Assert.False(File.Exists(mp3));
 
             File.WriteAllText(wav, "not audio");
             Assert.Throws<ApplicationException>(() => converter.Convert(wav, Path.Combine(Home, "gone", "take.mp3")));

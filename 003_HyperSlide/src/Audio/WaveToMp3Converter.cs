@@ -10,24 +10,19 @@ namespace HyperSlide.Audio
     public class WaveToMp3Converter : IAudioConverter
     {
         private const string Encoder = "lame";
-        private readonly IFileSystemService _fs;
 
+        /// <summary>
+        /// The file system is taken as CustomServiceLocator hands it in; lame reads and writes the files.
+        /// </summary>
         public WaveToMp3Converter(IFileSystemService fileSystem)
         {
-            _fs = fileSystem;
         }
 
         /// <summary>
-        /// Does nothing when the WAV is already gone, as it is for the later slides of a shared
-        /// recording; throws when the encoder fails, so the caller keeps the WAV.
+        /// Throws when the encoder fails, a missing WAV included, so the caller keeps the WAV.
         /// </summary>
         public void Convert(string oldFileName, string newFileName)
         {
-            if (!_fs.FileExists(oldFileName))
-            {
-                return;
-            }
-
             var startInfo = new ProcessStartInfo(Encoder, $"--quiet \"{oldFileName}\" \"{newFileName}\"")
             {
                 UseShellExecute = false,
