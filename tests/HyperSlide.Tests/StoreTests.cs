@@ -1,9 +1,11 @@
 using HyperSlide.Core;
 using Newtonsoft.Json.Linq;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace HyperSlide.Tests
@@ -23,6 +25,14 @@ namespace HyperSlide.Tests
             folder.PresentationIds = new ObservableCollection<string> { "p1" };
             db.UpdateContainer(folder);
             Assert.Equal(new[] { "p1" }, db.RetrieveContainers().Single().PresentationIds);
+
+            // A failed write leaves the store usable.
+            var store = Path.Combine(StoreFolder, "LocalStoreFilename.json");
+            File.Delete(store);
+            Directory.CreateDirectory(store);
+            Assert.Throws<UnauthorizedAccessException>(() => db.CreateFolder(new ContainerModel { Id = "f2" }));
+            Directory.Delete(store);
+            Assert.True(Task.Run(() => db.RetrieveContainers()).Wait(TimeSpan.FromSeconds(10)));
         }
 
         [Fact]

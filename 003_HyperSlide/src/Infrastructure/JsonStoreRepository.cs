@@ -202,9 +202,16 @@ namespace HyperSlide.Infrastructure
             //that tries to read the file while we are saving with locks.
             _locker.WaitOne();
             // The same semaphore guards saveText, so a read never sees a file half written by this
-            // instance.
-            string jsonString = _fileSystemSvc.ReadText(dbPath);
-            _locker.Release();
+            // instance; it is released even when the read throws.
+            string jsonString;
+            try
+            {
+                jsonString = _fileSystemSvc.ReadText(dbPath);
+            }
+            finally
+            {
+                _locker.Release();
+            }
 
             if (!string.IsNullOrWhiteSpace(jsonString))
             {
@@ -299,8 +306,14 @@ namespace HyperSlide.Infrastructure
         private void saveText(string text)
         {
             _locker.WaitOne();
-            _fileSystemSvc.WriteText(getDatabasePath(), text);
-            _locker.Release();            
+            try
+            {
+                _fileSystemSvc.WriteText(getDatabasePath(), text);
+            }
+            finally
+            {
+                _locker.Release();
+            }
         }
 
         private string getDatabasePath()

@@ -53,6 +53,10 @@ namespace HyperSlide.Infrastructure
             {
                 _logger.Info($"Failed to check for updates. {e.Message}");
             }
+            finally
+            {
+                client.Dispose();
+            }
         }
 
         public bool HasPendingUpdate(string currentVersion)
