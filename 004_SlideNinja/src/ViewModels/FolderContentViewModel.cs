@@ -84,14 +84,13 @@ namespace SlideNinja.ViewModels
                 FolderModel container = Containers.OrderBy(p => p.Order).LastOrDefault();
                 if (container == null)
                     container = new FolderModel(new ContainerModel());
-                container.Order++;
 
                 FolderModel newFolderModel = new FolderModel(new ContainerModel()
                 {
                     Name = FolderName,
                     Id = Guid.NewGuid().ToString(),
                     ColorHex = SelectedColor.ToString(),
-                    Order = container.Order,
+                    Order = container.Order + 1,
                 });
 
                 // The folder is shown before the database write. If CreateFolder throws, it stays

@@ -287,7 +287,8 @@ namespace SlideNinja.ViewModels
             {
                 _tick = true;
                 var curPosMs = _view.Player.Position.TotalMilliseconds;
-                if (Math.Abs(_view.PlaybackSlider.Value - curPosMs) > 0)
+                // The slider is relative to the slide's audio start, as UpdateSliderPosition sets it.
+                if (_slide != null && Math.Abs(_view.PlaybackSlider.Value - (curPosMs - _slide.AudioOffsetInMiliSeconds)) > 0)
                 {
                     UpdateSliderPosition();
                 }
