@@ -25,14 +25,14 @@ namespace DependencyResolution
 
             // Order matters: each service is built after the ones its constructor takes, and the
             // constructor keeps these locals to share the same instances.
-            IFileSystemService FileSystemService = new FileSystemService();
-            _services.Add(typeof(IFileSystemService), FileSystemService);
+            IFileSystemService fileSystemService = new FileSystemService();
+            _services.Add(typeof(IFileSystemService), fileSystemService);
 
-            ILogging Logging = new Logging();
-            _services.Add(typeof(ILogging), Logging);
+            ILogging logging = new Logging();
+            _services.Add(typeof(ILogging), logging);
 
-            IAudioConverter AudioConverter = new WaveToMp3Converter(FileSystemService);
-            _services.Add(typeof(IAudioConverter), AudioConverter);
+            IAudioConverter audioConverter = new WaveToMp3Converter(fileSystemService);
+            _services.Add(typeof(IAudioConverter), audioConverter);
             IAudioRecorder audioRecorder = new AudioRecorder();
             _services.Add(typeof(IAudioRecorder), audioRecorder);
 
@@ -42,16 +42,16 @@ namespace DependencyResolution
             ISettingsService settingsService = new SettingsService();
             _services.Add(typeof(ISettingsService), settingsService);
 
-            PdfImporter pdfImporter = new PdfImporter(settingsService, FileSystemService);
+            PdfImporter pdfImporter = new PdfImporter(settingsService, fileSystemService);
             _services.Add(typeof(PdfImporter), pdfImporter);
 
-            PowerPointImporter powerPointImporter = new PowerPointImporter(settingsService, FileSystemService);
+            PowerPointImporter powerPointImporter = new PowerPointImporter(settingsService, fileSystemService);
             _services.Add(typeof(PowerPointImporter), powerPointImporter);
 
-            JsonStoreRepository jsonStoreRepository = new JsonStoreRepository(serializer, FileSystemService, settingsService);
+            JsonStoreRepository jsonStoreRepository = new JsonStoreRepository(serializer, fileSystemService, settingsService);
             _services.Add(typeof(IStoreRepository), jsonStoreRepository);
 
-            ImportStrategyRegistry importStrategyRegistry = new ImportStrategyRegistry(settingsService, FileSystemService);
+            ImportStrategyRegistry importStrategyRegistry = new ImportStrategyRegistry(settingsService, fileSystemService);
             _services.Add(typeof(IImportStrategyRegistry), importStrategyRegistry);
 
             ImporterDirector importerDirector = new ImporterDirector();
@@ -60,17 +60,17 @@ namespace DependencyResolution
             DatabaseManager databaseManager = new DatabaseManager(importerDirector, jsonStoreRepository);
             _services.Add(typeof(DatabaseManager), databaseManager);
 
-            PresentationAudioRecorder presentationAudioRecorder = new PresentationAudioRecorder(audioRecorder, jsonStoreRepository, AudioConverter, FileSystemService);
+            PresentationAudioRecorder presentationAudioRecorder = new PresentationAudioRecorder(audioRecorder, jsonStoreRepository, audioConverter, fileSystemService);
             _services.Add(typeof(PresentationAudioRecorder), presentationAudioRecorder);
 
             // The version string reaches only the analytics service.
             IAnalytics analytics = new SlideNinja.Analytics.Analytics(version);
             _services.Add(typeof(IAnalytics), analytics);
 
-            Feedback Feedback = new Feedback(databaseManager);
-            _services.Add(typeof(Feedback), Feedback);
+            Feedback feedback = new Feedback(databaseManager);
+            _services.Add(typeof(Feedback), feedback);
 
-            IUpdateService updatingService = new Updater(settingsService, Logging, databaseManager);
+            IUpdateService updatingService = new Updater(settingsService, logging, databaseManager);
             _services.Add(typeof(IUpdateService), updatingService);
         }
 

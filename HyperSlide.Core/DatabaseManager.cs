@@ -12,12 +12,12 @@ namespace HyperSlide.Core
     /// </summary>
     public class DatabaseManager
     {
-        private ImporterDirector _presentationImporter;
+        private ImporterDirector _importerDirector;
         private IStoreRepository _storeRepo;
 
-        public DatabaseManager(ImporterDirector presentationImporter, IStoreRepository storeRepo)
+        public DatabaseManager(ImporterDirector importerDirector, IStoreRepository storeRepo)
         {
-            _presentationImporter = presentationImporter;
+            _importerDirector = importerDirector;
             _storeRepo = storeRepo;
         }
 
@@ -49,7 +49,7 @@ namespace HyperSlide.Core
         {
             // Construct returns null for an empty path; addToDatabase then skips it, but
             // saveToStore still receives the null.
-            var presentation = _presentationImporter.Construct(path);
+            var presentation = _importerDirector.Construct(path);
             addToDatabase(presentation);
             saveToStore(presentation);
 
@@ -90,7 +90,7 @@ namespace HyperSlide.Core
         /// </summary>
         public FilePresentation PreparePresentationForImport()
         {
-            var filePres = _presentationImporter.InitializePresentation();
+            var filePres = _importerDirector.InitializePresentation();
             // Builds a filter string with one "key;" per registered importer, for example ".pptx;"
             // for one importer.
             var importers = ServiceLocator.Current.GetInstance<IImportStrategyRegistry>();

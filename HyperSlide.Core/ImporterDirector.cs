@@ -64,10 +64,9 @@ namespace HyperSlide.Core
         private PresentationImporter importerFactory(string path)
         {
             var importers = ServiceLocator.Current.GetInstance<IImportStrategyRegistry>();
-            //grab the file extention portion of the path and check with the registered importers getting back the appropriate importer
-            var extention = System.IO.Path.GetExtension(path);
-            var val = importers.Item(extention);
-            return val;
+            //grab the file extension portion of the path and check with the registered importers getting back the appropriate importer
+            var extension = System.IO.Path.GetExtension(path);
+            return importers.Item(extension);
         }
 
     }

@@ -142,13 +142,13 @@ namespace HyperSlide.Core
                     var name = slide.AudioFilename;
                     // Cuts the extension at its last occurrence, so "a.wav" becomes "a.", then
                     // "a.mp3".
-                    var yay = name.Remove(name.LastIndexOf(RecordingFileExtension), RecordingFileExtension.Length);
-                    yay += PostProcessingFileExtension;
+                    var mp3Filename = name.Remove(name.LastIndexOf(RecordingFileExtension), RecordingFileExtension.Length);
+                    mp3Filename += PostProcessingFileExtension;
                     if (converted.Add(name))
                     {
-                        _converter.Convert(name, yay);
+                        _converter.Convert(name, mp3Filename);
                     }
-                    slide.AudioFilename = yay;
+                    slide.AudioFilename = mp3Filename;
                     // The original is deleted only after Convert returns and the slide points to
                     // the new file.
                     _fs.DeleteFile(name);

@@ -12,7 +12,7 @@ namespace HyperSlide.Infrastructure
         private Settings _settings;
         private ILogging _logger;
         private DatabaseManager _dbManager;
-        private UserModel _appSettings;
+        private UserModel _user;
 
         public Updater(ISettingsService settings, ILogging logger, DatabaseManager dbManager)
         {
@@ -34,14 +34,14 @@ namespace HyperSlide.Infrastructure
                 {
                     // The user is loaded lazily and cached, and later checks write the
                     // LatestVersion of the cached copy back.
-                    if (_appSettings == null)
+                    if (_user == null)
                     {
-                        _appSettings = _dbManager.RetrieveUser();
+                        _user = _dbManager.RetrieveUser();
                     }
                     // The response body is stored without trimming; Version parsing in
                     // HasPendingUpdate fails if it carries extra text, such as a trailing newline.
-                    _appSettings.LatestVersion = version;
-                    _dbManager.UpdateUserModel(_appSettings);
+                    _user.LatestVersion = version;
+                    _dbManager.UpdateUserModel(_user);
                 }
                 else
                 {
@@ -62,14 +62,14 @@ namespace HyperSlide.Infrastructure
         public bool HasPendingUpdate(string currentVersion)
         {
             bool hasUpdate = false;
-            var appSettings = _dbManager.RetrieveUser();
-            if(appSettings != null && string.IsNullOrWhiteSpace(appSettings.LatestVersion) == false)
+            var user = _dbManager.RetrieveUser();
+            if(user != null && string.IsNullOrWhiteSpace(user.LatestVersion) == false)
             {
                 try
                 {
                     // A string that does not parse is logged and counts as no update, and never
                     // throws to the caller.
-                    Version latest = new Version(appSettings.LatestVersion);
+                    Version latest = new Version(user.LatestVersion);
                     Version current = new Version(currentVersion);
 
                     // Compared by component, e.g. "1.10" > "1.9" is true, where a string
@@ -81,7 +81,7 @@ namespace HyperSlide.Infrastructure
                 }
                 catch (Exception e)
                 {
-                    _logger.Info($"Failed to determine latest version for string {appSettings.LatestVersion} and current version {currentVersion}");
+                    _logger.Info($"Failed to determine latest version for string {user.LatestVersion} and current version {currentVersion}");
                     _logger.Info($"Failed to determine version. {e.Message}");
                 }
             }                                       
