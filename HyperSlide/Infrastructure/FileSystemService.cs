@@ -77,8 +77,7 @@ namespace HyperSlide.Infrastructure
         {
             // Cuts at the last platform separator, e.g. "C:\\a\\b.json" gives "C:\\a" on Windows; a
             // path with no separator makes Substring throw.
-            var folder = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
-            return folder;
+            return path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
         }
     }
 }

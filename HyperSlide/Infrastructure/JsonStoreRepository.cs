@@ -325,8 +325,7 @@ namespace HyperSlide.Infrastructure
 
         private string getSlidePath(Slide slide)
         {
-            string path = $"{_settings.StoreFolder}\\{slide.PresentationId}\\{slide.Id}.txt";
-            return path;
+            return $"{_settings.StoreFolder}\\{slide.PresentationId}\\{slide.Id}.txt";
         }
 
         private string getLocalPath()

@@ -16,7 +16,7 @@ namespace HyperSlide.Infrastructure
         public PdfImporter(ISettingsService settings, IFileSystemService fileSysService) : base(settings, fileSysService)
         {
             this.Presentation = new FilePresentation();
-            ((HyperSlide.Core.Presentation)this.Presentation).Slides = new List<Slide>();
+            this.Presentation.Slides = new List<Slide>();
         }
 
         public override void GenerateImages(string path)

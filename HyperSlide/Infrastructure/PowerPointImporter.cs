@@ -18,7 +18,7 @@ namespace HyperSlide.Infrastructure
         public PowerPointImporter(ISettingsService settings, IFileSystemService fileSysService) : base(settings, fileSysService)
         {
             this.Presentation = new FilePresentation();
-            ((HyperSlide.Core.Presentation)this.Presentation).Slides = new List<Slide>();
+            this.Presentation.Slides = new List<Slide>();
         }
 
         public override void GenerateImages(string path)
@@ -72,8 +72,7 @@ namespace HyperSlide.Infrastructure
             {
                 justFilename = justFilename.Substring(0, 5) + "0" + justFilename.Substring(5, justFilename.Length - 5);
             }
-            justFilename = path + justFilename;
-            return justFilename;
+            return path + justFilename;
         }
 
         private string getLocalStoreFolder()

@@ -163,8 +163,7 @@ namespace SlideNinja.ViewModels
             var containerWithSlides = new List<FolderModel>();
             await Task.Run(() =>
             {
-                ObservableCollection<ContainerModel> dbContainers;
-                dbContainers = _dbManager.RetrieveContainers();
+                ObservableCollection<ContainerModel> dbContainers = _dbManager.RetrieveContainers();
                 List<Presentation> presentations = _dbManager.RetrievePresentations();
                 // Counts every presentation, including those in no folder. This count is only used
                 // for load tracking.
@@ -174,15 +173,10 @@ namespace SlideNinja.ViewModels
                     // A container with null PresentationIds still gets a folder, with an empty
                     // slide list.
                     List<Presentation> pres = presentations.FindAll(p => item.PresentationIds == null ? false : item.PresentationIds.Contains(p.Id));
-                    {
-                        FolderModel folder = new FolderModel(item);
-                        if (folder != null)
-                        {
-                            folder.Slides = new List<string>();
-                            pres.ForEach(p => folder.Slides.Add((String)(p.CoverSlide.Filename)));
-                            containerWithSlides.Add(folder);
-                        }
-                    }
+                    FolderModel folder = new FolderModel(item);
+                    folder.Slides = new List<string>();
+                    pres.ForEach(p => folder.Slides.Add(p.CoverSlide.Filename));
+                    containerWithSlides.Add(folder);
                 }
             });
             // The collection is replaced rather than cleared. The Containers setter raises no
