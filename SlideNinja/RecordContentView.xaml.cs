@@ -56,14 +56,14 @@ namespace SlideNinja
             _vm.StopRecording();
         }
 
-        private void sampleRadCarousel_Loaded(object sender, RoutedEventArgs e)
+        private void slideCarousel_Loaded(object sender, RoutedEventArgs e)
         {
             // Items[0] throws when the carousel is empty, so the carousel must already be
             // populated when Loaded fires.
-            sampleRadCarousel.BringDataItemIntoView(sampleRadCarousel.Items[0]);
+            slideCarousel.BringDataItemIntoView(slideCarousel.Items[0]);
         }
 
-        private void sampleRadCarousel_SelectionChanged(object sender, SelectionChangeEventArgs e)
+        private void slideCarousel_SelectionChanged(object sender, SelectionChangeEventArgs e)
         {
         }
     }

@@ -27,7 +27,7 @@ namespace SlideNinja.ViewModels
 
         private ObservableCollection<FolderModel> _containers;
         private string _folderName;
-        public Color _selectedColor;
+        private Color _selectedColor;
 
         private Visibility _feedbackVisibility;
         private string _feedbackText;

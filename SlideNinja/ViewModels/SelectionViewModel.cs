@@ -20,12 +20,12 @@ namespace SlideNinja.ViewModels
         private readonly IFileSystemService _fs;
         private readonly IStoreRepository _storeRepository;
         private readonly DatabaseManager _dbMgr;
-        private FilePresentation presentation;
+        private FilePresentation _presentation;
         private ILogging _logger;
         private MainViewModel _mainView;
         private ObservableCollection<Presentation> _presentations;
         private Visibility _progressVisible;
-        private string _progressVMessage;
+        private string _progressMessage;
 
         public SelectionViewModel(IStoreRepository storeRepository, DatabaseManager databaseManager, ILogging logger, MainViewModel mainView, IFileSystemService fileSystem)
         {
@@ -61,11 +61,11 @@ namespace SlideNinja.ViewModels
 
         public string ProgressMessage
         {
-            get => _progressVMessage;
+            get => _progressMessage;
 
             set
             {
-                _progressVMessage = value;
+                _progressMessage = value;
                 NotifyPropertyChanged("ProgressMessage");
             }
         }
@@ -75,8 +75,8 @@ namespace SlideNinja.ViewModels
         /// <summary>
         /// Both of these read the field set by InitializeDatabase, which must run first.
         /// </summary>
-        public string DefaultExtension { get => presentation.DefaultExtension; }
-        public string FileFilter { get => presentation.FileFilter; }
+        public string DefaultExtension { get => _presentation.DefaultExtension; }
+        public string FileFilter { get => _presentation.FileFilter; }
 
         public void BackButtonClicked()
         {
@@ -126,8 +126,8 @@ namespace SlideNinja.ViewModels
         {
             try
             {
-                presentation = _dbMgr.PreparePresentationForImport();
-                App.Presentation = presentation;
+                _presentation = _dbMgr.PreparePresentationForImport();
+                App.Presentation = _presentation;
             }
             catch (Exception exc)
             {
